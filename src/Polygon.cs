@@ -255,10 +255,6 @@ public class Line//直线
         {
             k2 = dis.y / dis.x;
         }
-        else
-        {
-            return (true, start.x);
-        }
         if (k2 != 0)
         {
             b = start.y - start.x * k2;
@@ -267,7 +263,7 @@ public class Line//直线
         {
             b = start.y;
         }
-        y = b / (k - k2);
+        y = dis.x != 0 ? b / (k - k2) : start.x;
         bool res = false;
         if (start.x > end.x)
         {
@@ -279,11 +275,11 @@ public class Line//直线
         }
         if (start.y > end.y)
         {
-            res = y * k >= end.y && y * k <= start.y;
+            res &= y * k >= end.y && y * k <= start.y;
         }
-        else
+        else if (start.y < end.y)
         {
-            res = y * k <= end.y && y * k >= start.y;
+            res &= y * k <= end.y && y * k >= start.y;
         }
         if (res)
         {

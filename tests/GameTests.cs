@@ -77,6 +77,20 @@ public class GameTests
         Assert.Equal(SquareHeight(0.8f), Square.min, 5);
     }
 
+    // Line.Cross: the hexagon's vertical edges won whatever the direction; at 3.5 the triangle's
+    // horizontal edge missed its exact y check and the fallback (28, 39) came back
+    [Theory]
+    [InlineData(0, 2.0f, 0.8630f)]
+    [InlineData(3, 0.5f, 0.8663f)]
+    [InlineData(3, 3.0f, 0.9333f)]
+    [InlineData(0, 3.5f, 0.5339f)]
+    public void HeightLiesOnTheOutline(int index, float rotation, float height)
+    {
+        Engine.Load("Main1");
+        Sample(Engine.polygons[index], rotation);
+        Assert.Equal(height, Engine.polygons[index].getHeight(), 4);
+    }
+
     [Fact]
     public void HoldingTheMouseChargesTheRollSpeed()
     {
