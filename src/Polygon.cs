@@ -46,9 +46,7 @@ public class Polygon : MonoBehaviour
     public void CalcCurve()
     {
         //求正弦函数与多边形交点
-        var crossPoint = getCrossPoint();
-        float x = crossPoint.Item1;
-        float y = crossPoint.Item2;
+        var (x, y) = getCrossPoint();
         nowHeight = new Vector2(x, y).magnitude;
     }
     /// <summary>
@@ -82,9 +80,7 @@ public class Polygon : MonoBehaviour
             }
             else
             {
-                var crossPoint = getCrossPoint();
-                float x = crossPoint.Item1;
-                float y = crossPoint.Item2;
+                var (x, y) = getCrossPoint();
                 redPoint.transform.position = new Vector3(x, y, redPoint.transform.position.z) + offset;
             }
 
