@@ -32,7 +32,7 @@ public class CurveData
         }
         Points.Insert(0, height);
     }
-    public Vector3[] GetPoints(Vector3 offect)
+    public Vector3[] GetPoints(Vector3 offset)
     {
         for (int i = 0; i < CurveLength; i++)
         {
@@ -40,7 +40,7 @@ public class CurveData
             {
                 break;
             }
-            list[i] = new Vector3(list[i].x, Points[i]) + offect;
+            list[i] = new Vector3(list[i].x, Points[i]) + offset;
         }
         return list.ToArray();
     }
