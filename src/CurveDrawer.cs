@@ -47,6 +47,6 @@ public class CurveDrawer : MonoBehaviour
             curveData.AddPoint(Mathf.Sin(periodCount));
             return;
         }
-        curveData.AddPoint(totalHeight / (4));
+        curveData.AddPoint(totalHeight / 4);
     }
 }
